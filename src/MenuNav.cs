@@ -1,0 +1,10 @@
+/// <summary>
+/// Screens the menu can switch between.
+/// </summary>
+public enum MenuNav
+{
+    MainMenu,
+    Singleplayer,
+    Multiplayer,
+    About
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no fields or methods of its own.
+/// </summary>
+public class PlayerSprintAndCrouch : MonoBehaviour {
+	
+}
