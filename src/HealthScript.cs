@@ -80,7 +80,7 @@ public class HealthScript : MonoBehaviour
         {
 			enemyAudio.PlayDeadSound();
 			print(enemyController.name);
-            if (enemyController.enemyState == EnemyController.EnemyState.Chasing)
+            if (enemyController.enemyState == EnemyState.CHASE)
             {
                 // An enemy hit while chasing widens its look radius to 50.
                 enemyController.lookRadius = 50.0f;

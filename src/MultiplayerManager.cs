@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Sets up local split-screen in Awake: counts inputs, clones player1 per participant, assigns
 /// camera viewport rects and replaces PlayerManager.instance with the resulting players. Nothing
-/// happens in FFA mode.
+/// happens in single player, the one mode with nothing to split.
 /// </summary>
 public class MultiplayerManager : MonoBehaviour
 {
@@ -32,7 +32,7 @@ public class MultiplayerManager : MonoBehaviour
             keyboardState++;
         }
         
-        if (team.gametype != GameType.FFA)
+        if (team.gametype != GameType.SINGLEPLAYER)
         {
             team = Controller_Count.instance;
             if ((team.detectedControllers.Count + keyboardState) == 2)

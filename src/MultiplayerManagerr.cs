@@ -26,7 +26,7 @@ public class MultiplayerManager_temp : MonoBehaviour
             keyboardState++;
         }
         
-        if (team.gametype != GameType.FFA)
+        if (team.gametype != GameType.SINGLEPLAYER)
         {
             team = Controller_Count.instance;
             if ((team.detectedControllers.Count + keyboardState) == 2)

@@ -30,7 +30,7 @@ public class Player5 : MonoBehaviour
     // Update is called once per frame
     void Update()
 	{
-		if (Controller_Count.instance.gametype != GameType.SINGLE_PLAYER)
+		if (Controller_Count.instance.gametype != GameType.SINGLEPLAYER)
         {
 			for (int i = 0; i < cameras.Length; i++)
 			{

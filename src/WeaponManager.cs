@@ -55,7 +55,7 @@ public class WeaponManager : MonoBehaviour
     /// reached with number keys.
     /// </summary>
     private void Start() {
-        if(myClass == Mercenary.twoPlayer_Pistol){ //player with a class!
+        if(myClass == Mercenary.twoPlayer_Sniper){ //player with a class!
             weapons[0] = allWeapons[0];
             weapons[1] = allWeapons[1];
             weapons[2] = allWeapons[2];

@@ -24,7 +24,7 @@ public class gunPickup : MonoBehaviour
 						obj.GetComponent<WeaponManager>().count++;
 						obj.GetComponent<WeaponManager>().TurnOnSelectedWeapon(slot);
 					}
-				} else if(count.gametype == GameType.SINGLE_PLAYER)
+				} else if(count.gametype == GameType.SINGLEPLAYER)
 				{
 					other.gameObject.GetComponent<WeaponManager>().count++;
 					other.gameObject.GetComponent<WeaponManager>().TurnOnSelectedWeapon(slot);
