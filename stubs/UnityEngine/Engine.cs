@@ -12,7 +12,7 @@ namespace UnityEngine
         public static float time => World.time;
         public static float deltaTime => World.deltaTime;
         public static float fixedDeltaTime => World.FixedStep;
-        public static float unscaledTime => World.unscaledTime;
+        public static float unscaledTime => (float)World.unscaledTime;
         public static float unscaledDeltaTime => World.FrameStep;
         public static int frameCount => World.frameCount;
         public static float timeScale { get => World.timeScale; set => World.timeScale = value; }

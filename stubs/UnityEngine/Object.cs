@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         string objectName = "";
         internal bool destroyed;
-        internal bool pendingDestroy;
 
         public virtual string name { get => objectName; set => objectName = value; }
 

@@ -17,7 +17,9 @@ namespace UnityEngine
         internal static List<GameObject> objects = new List<GameObject>();
         internal static bool loading;
         internal static int frameCount;
-        internal static float time, fixedTime, deltaTime, timeScale = 1f, unscaledTime, fixedAccumulator;
+        internal static float time, fixedTime, deltaTime, timeScale = 1f, fixedAccumulator;
+        internal static int fixedSteps;
+        internal static double unscaledTime => frameCount / 50.0;
         internal static bool quit;
         internal static Scene activeScene;
         internal static string pendingScene;
@@ -36,7 +38,8 @@ namespace UnityEngine
             toDestroy = new List<(Object, float)>();
             loading = quit = false;
             frameCount = 0;
-            time = fixedTime = deltaTime = unscaledTime = fixedAccumulator = 0f;
+            time = fixedTime = deltaTime = fixedAccumulator = 0f;
+            fixedSteps = 0;
             timeScale = 1f;
             pendingScene = null;
             activeScene = default;
@@ -170,7 +173,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))
+                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))
                         yield return f;
         }
 
@@ -274,7 +277,6 @@ namespace UnityEngine
         internal static void Frame()
         {
             frameCount++;
-            unscaledTime += FrameStep;
             foreach (MonoBehaviour b in Behaviours()) if (b.enabled) EnsureStarted(b);
 
             fixedAccumulator += FrameStep * timeScale;
@@ -285,7 +287,7 @@ namespace UnityEngine
                 deltaTime = FixedStep;
                 foreach (MonoBehaviour b in Behaviours()) Send(b, "FixedUpdate");
                 Physics.Step(FixedStep);
-                fixedTime += FixedStep;
+                fixedTime = (float)(++fixedSteps / 50.0);
             }
 
             deltaTime = FrameStep * timeScale;
