@@ -70,8 +70,11 @@ public class EnemyController : MonoBehaviour
         coldVar = 1f;
         tempState = enemyState;
         // The speed has to be captured here, before the caller sets navAgent.speed to 0. Otherwise
-        // unFreeze would restore 0.
-        speedPriorFreeze = navAgent.speed;
+        // unFreeze would restore 0. A metaphase child has no agent and keeps the speed its Start
+        // saved.
+        if (navAgent != null){
+            speedPriorFreeze = navAgent.speed;
+        }
         countDown = count;
         frozen = true;
     }

@@ -104,8 +104,6 @@ public class MetaphaseController : EnemyController
             // clone.
             child1 = first_child;
             child2 = first_child;
-            child1.giveTarget(target);
-            child1.giveTarget(target);
             FaceTarget(this.transform.position);
             // Each spawn checks the cap on its own, so with 3 live children only one more is
             // created.
@@ -114,11 +112,13 @@ public class MetaphaseController : EnemyController
                 bloatedNucleus.SetActive(false);
                 cell.SetActive(true);
                 child1 = Instantiate(child1) as Metaphase_Child;
+                child1.giveTarget(target);
                 children.Add(child1);
                 child1.transform.position = spawnPoint1.transform.position;
             }
             if(children.Count < 4){
                 child2 = Instantiate(child2) as Metaphase_Child;
+                child2.giveTarget(target);
                 children.Add(child2);
                 child2.transform.position = spawnPoint2.transform.position;
             }

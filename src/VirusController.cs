@@ -36,6 +36,7 @@ public class VirusController : EnemyController
         enemyAudio = GetComponent<EnemyAudio>();
         navAgent = GetComponent<NavMeshAgent>();
         navAgent.speed = walkSpeed  * coldVar;
+        cellDefault = cell.transform.GetComponent<Renderer>().material.color;
         targets = PlayerManager.instance;
     }
 
