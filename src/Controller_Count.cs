@@ -57,8 +57,9 @@ public class Controller_Count : MonoBehaviour
             classes[2] = Mercenary.threePlayer_Metronome;
         }}
 
-        // Sized once, from the players known at this point: one slot per gamepad, plus one if
-        // addKeyboard is 1. For example, 3 gamepads and the keyboard give 4 slots.
+        // Sized from the players known at this point: one slot per gamepad, plus one if
+        // addKeyboard is 1. For example, 3 gamepads and the keyboard give 4 slots. In the menu no
+        // one has joined yet, so MainMenu.PlayGame sizes it again when the game starts.
         Scorekeeper = new int[detectedControllers.Count + addKeyboard];
 
         instance = this;

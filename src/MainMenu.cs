@@ -274,8 +274,8 @@ public class MainMenu : MonoBehaviour
     public void PlayGame() // much simpler.  this will call our controller count class first, then do the scene change.
     {
 
-        // The checks run in ascending order, so with 3 or more players the three-player set
-        // overwrites the two-player one. Slot 3 is never assigned here. With fewer than 2 players,
+        // The checks run in ascending order, so each larger set overwrites the smaller one; with 4
+        // or more players the four-player set fills all four slots. With fewer than 2 players,
         // classes stays as it was.
         if (controllerCount.gametype == GameType.CLASSES) {
             if (controllerCount.detectedControllers.Count + controllerCount.addKeyboard >= 2){
@@ -287,7 +287,16 @@ public class MainMenu : MonoBehaviour
                  controllerCount.classes[1] =  Mercenary.threePlayer_Grenade;
                  controllerCount.classes[2] =  Mercenary.threePlayer_Metronome;
             }
+            if (controllerCount.detectedControllers.Count + controllerCount.addKeyboard >= 4){
+                 controllerCount.classes[0] = Mercenary.fourPlayer_Sniper;
+                 controllerCount.classes[1] = Mercenary.fourPlayer_Grenade;
+                 controllerCount.classes[2] = Mercenary.fourPlayer_Raptor;
+                 controllerCount.classes[3] = Mercenary.fourPlayer_Metronome;
+            }
         }
+
+        // One score slot a joined player, one for a lone player.
+        controllerCount.Scorekeeper = new int[Mathf.Max(1, controllerCount.detectedControllers.Count + controllerCount.addKeyboard)];
 
         // The loading panel replaces level selection before the scene switch, so it is what shows
         // while the level loads.

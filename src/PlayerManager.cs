@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds a single slot; each PlayerManager's Start writes it, so the last one started is what
-/// instance[0] holds.
+/// The players enemies chase. MultiplayerManager lists every split-screen player before any Start;
+/// a player missing from the list is a lone player and makes it a list of itself.
 /// </summary>
 public class PlayerManager : MonoBehaviour
 {
@@ -11,6 +11,9 @@ public class PlayerManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        instance[0] = gameObject;
+        if (System.Array.IndexOf(instance, gameObject) < 0)
+        {
+            instance = new GameObject[] { gameObject };
+        }
     }
 }

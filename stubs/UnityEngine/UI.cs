@@ -56,7 +56,8 @@ namespace UnityEngine.UI
 
         public virtual void Select()
         {
-            if (EventSystem.current != null && gameObject.activeInHierarchy) EventSystem.current.SetSelectedGameObject(gameObject);
+            // Like Unity, an inactive object can be selected; it shows as selected once active.
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
         }
     }
 
