@@ -143,6 +143,7 @@ public class HealthScript : MonoBehaviour
 	{
 		isDead = false;
 		health = maxHealth;
+		GetComponent<PlayerMovement>().enabled = true;
 		// spawnLocations must be non-empty; Random.Range with int arguments excludes Length.
 		gameObject.transform.position = spawnLocations[Random.Range(0, spawnLocations.Length)].position;
 	}

@@ -93,8 +93,10 @@ public class PauseMenu : MonoBehaviour
     {
         Cursor.lockState = CursorLockMode.None;
         Cursor.visible = true;
-        // Paused is static and would survive the scene load, so it is cleared before leaving.
+        // Paused and the time scale are static and would survive the scene load, so they are
+        // cleared before leaving.
         paused = false;
+        Time.timeScale = 1f;
         MusicManager.theMusic.Stop();
         SceneManager.LoadScene("menu");
         // Runs after LoadScene is requested; the load itself completes later in the frame.
@@ -190,10 +192,7 @@ public class PauseMenu : MonoBehaviour
     }
     public static void SetSelection(int gunSelect2)
     {
-        // Negative values are ignored, leaving the previous choice in place.
-        if (gunSelect2 > -1)
-        {
-            gunSelect = gunSelect2;
-        }
+        // -1 clears the choice, so closing the wheel then equips nothing.
+        gunSelect = gunSelect2;
     }
 }

@@ -63,20 +63,19 @@ public class PlayerMovement : MonoBehaviour
 	private void FixedUpdate()
 	{
 		CheckToPlay_FootstepSound();
-		// Moves the look root 0.2 per physics step toward crouch or stand height. It can pass
-		// either height by up to one step.
+		// Moves the look root 0.2 per physics step toward crouch or stand height, stopping there.
 		if (isCrouching)
 		{
 			if (lookRoot.localPosition.y >= crouchHeight)
 			{
-				lookRoot.localPosition = new Vector3(0f, lookRoot.localPosition.y - 0.2f, 0.0f);
+				lookRoot.localPosition = new Vector3(0f, Mathf.Max(lookRoot.localPosition.y - 0.2f, crouchHeight), 0.0f);
 			}
 		}
 		else
 		{
 			if (lookRoot.localPosition.y <= standHeight)
 			{
-				lookRoot.localPosition = new Vector3(0f, lookRoot.localPosition.y + 0.2f, 0.0f);
+				lookRoot.localPosition = new Vector3(0f, Mathf.Min(lookRoot.localPosition.y + 0.2f, standHeight), 0.0f);
 			}
 		}
 	}
@@ -117,14 +116,13 @@ public class PlayerMovement : MonoBehaviour
 					{
 						if (lookRoot.localPosition.y <= standHeight)
 						{
-							lookRoot.localPosition = new Vector3(0f, lookRoot.localPosition.y + 0.2f, 0.0f);
+							lookRoot.localPosition = new Vector3(0f, Mathf.Min(lookRoot.localPosition.y + 0.2f, standHeight), 0.0f);
 						}
 					}
 					time += Time.deltaTime;
 					moveDirection = new Vector3(joyMove.x, 0, joyMove.y);
 					moveDirection = transform.TransformDirection(moveDirection);
 					moveDirection *= speed * 3.0f * Time.deltaTime;
-					characterController.Move(moveDirection);
 					yield return null;
 				}
 				dodging = false;
@@ -135,7 +133,7 @@ public class PlayerMovement : MonoBehaviour
 	public void PlayerMove(Vector2 moveInput)
 	{
 		// While dodging, Roll owns the horizontal direction; this call only replaces its y with
-		// gravity and moves again.
+		// gravity and makes the move.
 		if (!dodging)
 		{
 			moveDirection = new Vector3(moveInput.x, 0, moveInput.y);

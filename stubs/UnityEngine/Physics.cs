@@ -51,7 +51,7 @@ namespace UnityEngine
             Vector3 after = before + motion;
             float bottom = after.y + center.y - height / 2f;
             isGrounded = bottom <= 0.0001f;
-            if (bottom < 0f) after.y -= bottom;
+            if (bottom < 0f) after.y = height / 2f - center.y;
             transform.position = after;
             velocity = Time.deltaTime > 0f ? (after - before) / Time.deltaTime : Vector3.zero;
         }
