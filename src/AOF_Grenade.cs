@@ -36,10 +36,10 @@ public class AOF_Grenade : MonoBehaviour
 	void OnTriggerStay(Collider hit)
 	{
 		print(hit + " entered the AOF!");
-        if(hit.transform.tag == "Enemy")
+        if(hit.transform.tag == "Enemy" && !thoseWhoHurt.Contains(hit.gameObject))
         {
-			// This runs every physics step while an enemy overlaps, so the same enemy can be added
-			// repeatedly.
+			// This runs every physics step while an enemy overlaps, so an enemy is only added the
+			// first time.
 			thoseWhoHurt.Add(hit.gameObject);
 			hurting = true;
 		}

@@ -47,7 +47,7 @@ public class MeleeStrike : MonoBehaviour{
     }
 
     private void OnTriggerEnter(Collider hit){
-        if(hit.gameObject.tag == "Player"){ return; } //Melee strikes won't hit the player
+        if(hit.transform == transform.root){ return; } //Melee strikes won't hit their own player
         // Other players are valid targets only in versus matches.
         if(hit.transform.tag == "Enemy" || (Controller_Count.instance.gametype == GameType.VERSUS && hit.transform.tag == "Player")){
             // Each collider takes damage at most once per swing.

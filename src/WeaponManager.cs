@@ -41,11 +41,6 @@ public class WeaponManager : MonoBehaviour
         allWeapons = weapons;
         currentWeaponIndex = 0;
         lastWeaponIndex = 0;
-        // Here count is still the inspector value, before Start narrows it by class.
-        if(count > 0){
-            weapons[currentWeaponIndex].gameObject.SetActive(true); //exists only if there's more than one weapon
-            weaponSelect.text = weapons[currentWeaponIndex].name + "\n" + weapons[currentWeaponIndex].damage; //see what weapon we have as well as its damage
-        }
         fp_cam = this.transform.Find("View Root").transform.Find("FP Camera").GetComponent<Camera>(); //my puppet from left 4 dead uses a different camera
         mainCam = this.transform.Find("View Root").transform.Find("Main Camera").GetComponent<Camera>(); //get the main camera
         crosshair = GameObject.FindWithTag("Crosshair"); 
@@ -104,6 +99,10 @@ public class WeaponManager : MonoBehaviour
         else if(myClass == Mercenary.fourPlayer_Metronome){
             weapons[0] = allWeapons[0]; //pistol
             count = 2;
+        }
+        if(count > 0){
+            weapons[currentWeaponIndex].gameObject.SetActive(true); //exists only if there's more than one weapon
+            weaponSelect.text = weapons[currentWeaponIndex].name + "\n" + weapons[currentWeaponIndex].damage; //see what weapon we have as well as its damage
         }
     } //It's kind of tacky, but I assigned a lot of data retrieval to the level managers. it doesn't seem to retrieve the data until after assignment
     public void PrimaryShoot(){ //Triggers the weapon's main function
