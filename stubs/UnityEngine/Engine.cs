@@ -11,10 +11,6 @@ namespace UnityEngine
     {
         public static float time => World.time;
         public static float deltaTime => World.deltaTime;
-        public static float fixedDeltaTime => World.FixedStep;
-        public static float unscaledTime => (float)World.unscaledTime;
-        public static float unscaledDeltaTime => World.FrameStep;
-        public static int frameCount => World.frameCount;
         public static float timeScale { get => World.timeScale; set => World.timeScale = value; }
     }
 
@@ -23,15 +19,12 @@ namespace UnityEngine
         public static void Log(object message) =>
             Host.Out.WriteLine("[" + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "] " + (message ?? "Null"));
 
-        public static void LogError(object message) => Log(message);
-
         public static void LogException(Exception e)
         {
             Host.Errors.Add(e);
             Log(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
     }
 
@@ -41,7 +34,7 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {
@@ -69,7 +62,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         [SerializeField]
         Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 
@@ -130,7 +122,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 
     public class Animator : Behaviour

@@ -38,12 +38,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => Key(key).isPressed;
         public static bool GetKeyDown(KeyCode key) => Key(key).wasPressedThisFrame;
         public static bool GetKeyUp(KeyCode key) => Key(key).wasReleasedThisFrame;
-        public static bool GetKey(string name) => GetKey(Named(name));
         public static bool GetKeyDown(string name) => GetKeyDown(Named(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Named(name));
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static Vector3 mousePosition => pointer;
     }
@@ -67,7 +63,6 @@ namespace UnityEngine.InputSystem.Controls
         public bool isPressed => held;
         public bool wasPressedThisFrame => pressedFrame == World.frameCount;
         public bool wasReleasedThisFrame => releasedFrame == World.frameCount;
-        public float ReadValue() => held ? 1f : 0f;
     }
 
     public class StickControl
@@ -108,21 +103,16 @@ namespace UnityEngine.InputSystem
         public StickControl leftStick = new StickControl(), rightStick = new StickControl();
 
         public static ReadOnlyArray<Gamepad> all => new ReadOnlyArray<Gamepad>(connected.ToArray());
-        public static Gamepad current => connected.LastOrDefault();
 
         internal object Control(string controlName) =>
             GetType().GetField(controlName)?.GetValue(this) ?? throw new ArgumentException("No gamepad control " + controlName);
     }
 
-    public struct ReadOnlyArray<T> : IEnumerable<T>
+    public struct ReadOnlyArray<T>
     {
         readonly T[] items;
         public ReadOnlyArray(T[] items) { this.items = items; }
-        public int Count => items.Length;
-        public T this[int index] => items[index];
         public T[] ToArray() => (T[])items.Clone();
-        public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)items).GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
 
     public static class InputSystem

@@ -4,35 +4,11 @@ using System.Globalization;
 namespace UnityEngine
 {
     [System.Serializable]
-    public struct Vector2 : System.IEquatable<Vector2>
+    public struct Vector2
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero => new Vector2(0f, 0f);
-        public static Vector2 one => new Vector2(1f, 1f);
-        public static Vector2 up => new Vector2(0f, 1f);
-        public static Vector2 right => new Vector2(1f, 0f);
-
-        public float sqrMagnitude => x * x + y * y;
-        public float magnitude => (float)System.Math.Sqrt(sqrMagnitude);
-        public Vector2 normalized { get { float m = magnitude; return m < 1e-5f ? zero : new Vector2(x / m, y / m); } }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-        public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-
-        public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public bool Equals(Vector2 o) => x.Equals(o.x) && y.Equals(o.y);
-        public override bool Equals(object obj) => obj is Vector2 o && Equals(o);
-        public override int GetHashCode() => System.HashCode.Combine(x, y);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
@@ -44,13 +20,11 @@ namespace UnityEngine
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
         public static Vector3 zero => new Vector3(0f, 0f, 0f);
-        public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
         public static Vector3 down => new Vector3(0f, -1f, 0f);
         public static Vector3 forward => new Vector3(0f, 0f, 1f);
         public static Vector3 back => new Vector3(0f, 0f, -1f);
         public static Vector3 right => new Vector3(1f, 0f, 0f);
-        public static Vector3 left => new Vector3(-1f, 0f, 0f);
 
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => (float)System.Math.Sqrt(sqrMagnitude);
@@ -65,11 +39,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 d = target - current;
@@ -77,7 +46,6 @@ namespace UnityEngine
             if (dist == 0f || (maxDistanceDelta >= 0f && dist <= maxDistanceDelta)) return target;
             return current + d / dist * maxDistanceDelta;
         }
-        public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static float Angle(Vector3 from, Vector3 to)
         {
             float denom = (float)System.Math.Sqrt((double)from.sqrMagnitude * to.sqrMagnitude);
@@ -102,14 +70,13 @@ namespace UnityEngine
     }
 
     [System.Serializable]
-    public struct Quaternion : System.IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
         public static Quaternion Euler(float x, float y, float z)
         {
             double hx = x * Mathf.Deg2Rad * 0.5, hy = y * Mathf.Deg2Rad * 0.5, hz = z * Mathf.Deg2Rad * 0.5;
@@ -212,12 +179,6 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = System.Math.Min(System.Math.Abs(Dot(a, b)), 1f);
-            return d > 1f - 1e-6f ? 0f : (float)System.Math.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
-
         public Vector3 eulerAngles
         {
             get
@@ -241,7 +202,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(double rad)
@@ -264,12 +224,6 @@ namespace UnityEngine
             return v + q.w * t + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
-        public override bool Equals(object obj) => obj is Quaternion o && Equals(o);
-        public override int GetHashCode() => System.HashCode.Combine(x, y, z, w);
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
@@ -283,19 +237,9 @@ namespace UnityEngine
 
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-        public static bool operator !=(Color x, Color y) => !(x == y);
 
         public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
         public override bool Equals(object obj) => obj is Color o && Equals(o);
@@ -310,9 +254,6 @@ namespace UnityEngine
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-        static byte ToByte(float f) => (byte)System.Math.Round(Mathf.Clamp01(f) * 255f);
-        public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 
@@ -326,11 +267,7 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
-        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
 
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public bool Contains(Vector3 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 
         public static bool operator ==(Rect a, Rect b) => a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height;
@@ -348,39 +285,16 @@ namespace UnityEngine
         public const float PI = (float)System.Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Epsilon = float.Epsilon;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => System.Math.Abs(f);
-        public static int Abs(int i) => System.Math.Abs(i);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float v, float min, float max) => v < min ? min : (v > max ? max : v);
-        public static int Clamp(int v, int min, int max) => v < min ? min : (v > max ? max : v);
         public static float Clamp01(float v) => v < 0f ? 0f : (v > 1f ? 1f : v);
         public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
-        public static float Sin(float f) => (float)System.Math.Sin(f);
-        public static float Cos(float f) => (float)System.Math.Cos(f);
         public static float Tan(float f) => (float)System.Math.Tan(f);
-        public static float Atan(float f) => (float)System.Math.Atan(f);
-        public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
-        public static float Acos(float f) => (float)System.Math.Acos(f);
-        public static float Asin(float f) => (float)System.Math.Asin(f);
-        public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Floor(float f) => (float)System.Math.Floor(f);
-        public static float Ceil(float f) => (float)System.Math.Ceiling(f);
-        public static float Round(float f) => (float)System.Math.Round(f);
-        public static int FloorToInt(float f) => (int)System.Math.Floor(f);
-        public static int CeilToInt(float f) => (int)System.Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int)System.Math.Round(f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static bool Approximately(float a, float b) =>
-            Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
     }
 
@@ -406,31 +320,6 @@ namespace UnityEngine
                 {
                     var v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
                     if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    float m = v.magnitude;
-                    if (m > 1e-4f) return v / m;
                 }
             }
         }

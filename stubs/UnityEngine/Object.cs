@@ -41,9 +41,6 @@ namespace UnityEngine
             GameObject go = target is Component c ? c.gameObject : target as GameObject;
             go.transform.root.gameObject.keepOnLoad = true;
         }
-
-        public static T FindObjectOfType<T>() where T : Object =>
-            World.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object
@@ -69,7 +66,6 @@ namespace UnityEngine
             if (register) World.Register(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy =>
             !destroyed && activeSelfValue && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
@@ -122,9 +118,6 @@ namespace UnityEngine
 
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             World.Live().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-
-        public static GameObject Find(string name) =>
-            World.Live().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
 
     public class Component : Object
@@ -134,14 +127,13 @@ namespace UnityEngine
 
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
+        public string tag { get => owner.tag; }
         public override string name { get => owner.name; set => owner.name = value; }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => owner.tag == tag;
 
         // The engine's own components hook in here instead of receiving script messages.
         internal virtual void EngineAwake() { }
@@ -161,8 +153,6 @@ namespace UnityEngine
                 m_Enabled = value;
             }
         }
-
-        public bool isActiveAndEnabled => m_Enabled && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -172,8 +162,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => World.AddInvoke(this, methodName, time);
 
         public Coroutine StartCoroutine(IEnumerator routine) => World.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => World.StopCoroutines(this);
     }
 
     public class YieldInstruction { }

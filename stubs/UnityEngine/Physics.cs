@@ -57,24 +57,15 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;
         public float mass = 1f;
         public Vector3 centerOfMass;
         internal bool onFloor;
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (isKinematic) return;
-            velocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? force / (mode == ForceMode.Impulse ? mass : 1f) : force * Time.deltaTime / mass;
-        }
 
         public void AddTorque(Vector3 torque) { }
 
@@ -94,15 +85,12 @@ namespace UnityEngine
         public Vector3 point;
         public float distance;
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public class Collision
     {
         public GameObject gameObject;
         public Collider collider;
-        public Transform transform => gameObject.transform;
-        public Rigidbody rigidbody => gameObject.GetComponent<Rigidbody>();
     }
 
     public static class Physics
@@ -215,9 +203,6 @@ namespace UnityEngine
             }
             return hitInfo.collider != null;
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity) =>
-            Raycast(origin, direction, out _, maxDistance);
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
             Colliders().Where(c => (c.Center - position).magnitude <= radius + c.Radius).ToArray();

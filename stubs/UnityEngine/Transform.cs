@@ -27,16 +27,13 @@ namespace UnityEngine
             set => m_LocalRotation = parentTransform is null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; }
+        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; }
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
 
         public Transform root => parentTransform is null ? this : parentTransform.root;
-        public int childCount => children.Count;
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -69,14 +66,9 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 TransformPoint(Vector3 point) => position + rotation * point;
 
         public void Rotate(float xAngle, float yAngle, float zAngle) =>
             m_LocalRotation = m_LocalRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
-
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
 
         internal IEnumerable<Transform> Subtree()
         {

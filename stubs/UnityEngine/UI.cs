@@ -52,8 +52,6 @@ namespace UnityEngine.UI
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
-
         public virtual void Select()
         {
             // Like Unity, an inactive object can be selected; it shows as selected once active.

@@ -252,11 +252,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in coroutines) if (co.owner == (Object)owner) co.done = true;
-        }
-
         static void Advance(Coroutine co)
         {
             co.lastFrame = frameCount;
