@@ -18,10 +18,10 @@ public static class Scenes
         Host.Scene("SampleScene", () => Level(true));
     }
 
-    static GameObject[] Group(GameObject parent, string name, int count, bool active = false)
+    static GameObject[] Group(GameObject parent, string name, int count)
     {
         var group = new GameObject[count];
-        for (int i = 0; i < count; i++) group[i] = Child(parent, name + i, active: active);
+        for (int i = 0; i < count; i++) group[i] = Child(parent, name + i, active: false);
         return group;
     }
 

@@ -21,7 +21,7 @@ public class BeatTests : GameTest
         foreach (var (time, on) in beat)
         {
             float nearest = float.MaxValue;
-            foreach (float b in trueBeats) nearest = Mathf.Min(nearest, Mathf.Abs(time - b));
+            foreach (float b in trueBeats) nearest = Mathf.Min(nearest, System.Math.Abs(time - b));
             if (nearest < 0.13f) Assert.That(on, Is.True, "in the window at " + time);
             if (nearest > 0.17f && time > trueBeats[0] - 0.2f) Assert.That(on, Is.False, "between beats at " + time);
         }

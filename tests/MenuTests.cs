@@ -218,7 +218,7 @@ public class MenuTests : GameTest
         GameObject[] players = PlayerManager.instance;
         Assert.That(players.Select(p => p.name), Is.EqualTo(new[] { "Player", "Player(Clone)", "Player(Clone)" }));
         Assert.That(players.Distinct().Count(), Is.EqualTo(3));
-        Vector3[] corners = { new Vector3(960f, 800f), new Vector3(1400f, 270f), new Vector3(500f, 270f) };
+        Vector3[] corners = { new Vector3(960f, 800f, 0f), new Vector3(1400f, 270f, 0f), new Vector3(500f, 270f, 0f) };
         for (int i = 0; i < 3; i++)
         {
             var weapons = players[i].GetComponent<WeaponManager>();

@@ -79,7 +79,7 @@ public class PlayerTests : GameTest
         Walk("Mouse Y", 1000f, 0.1f);
         Assert.That(Vector3.Angle(view.forward, Vector3.up), Is.LessThan(0.1f));
         Walk("Mouse Y", -1000f, 0.1f);
-        Assert.That(Vector3.Angle(view.forward, Vector3.down), Is.LessThan(0.1f));
+        Assert.That(Vector3.Angle(view.forward, -Vector3.up), Is.LessThan(0.1f));
     }
 
     [Test]

@@ -52,7 +52,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public string tag { get; set; } = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
 
@@ -81,7 +80,7 @@ namespace UnityEngine
             if (activeSelfValue == value) return;
             bool wasActive = activeInHierarchy;
             activeSelfValue = value;
-            if (!wasActive && activeInHierarchy) World.Activated(this);
+            if (!wasActive && activeInHierarchy) World.Awaken(this);
             if (wasActive && !activeInHierarchy) World.Deactivated(this);
         }
 
@@ -148,10 +147,7 @@ namespace UnityEngine
         public bool enabled
         {
             get => m_Enabled;
-            set
-            {
-                m_Enabled = value;
-            }
+            set => m_Enabled = value;
         }
     }
 

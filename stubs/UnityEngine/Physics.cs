@@ -15,7 +15,6 @@ namespace UnityEngine
         internal Vector3 previousCenter;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
 
         internal virtual float Radius => 0.5f;
         internal virtual Vector3 Offset => Vector3.zero;
@@ -23,7 +22,7 @@ namespace UnityEngine
 
         internal bool Live =>
             !destroyed && m_Enabled && gameObject.activeInHierarchy && !gameObject.isPrefab &&
-            (attachedRigidbody is null || attachedRigidbody.detectCollisions);
+            (GetComponent<Rigidbody>() is null || GetComponent<Rigidbody>().detectCollisions);
     }
 
     public class SphereCollider : Collider
@@ -63,7 +62,6 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;
-        public float mass = 1f;
         public Vector3 centerOfMass;
         internal bool onFloor;
 
@@ -75,27 +73,24 @@ namespace UnityEngine
             Vector3 away = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
             float distance = away.magnitude;
             if (isKinematic || distance > explosionRadius) return;
-            velocity += away.normalized * (explosionForce * (1f - distance / explosionRadius) / mass);
+            velocity += away.normalized * (explosionForce * (1f - distance / explosionRadius));
         }
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
-        public float distance;
         public Transform transform => collider?.transform;
     }
 
     public class Collision
     {
         public GameObject gameObject;
-        public Collider collider;
     }
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+        static readonly Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
         static GameObject floor;
 
@@ -160,8 +155,8 @@ namespace UnityEngine
                 }
                 else if (!known)
                 {
-                    World.SendToObject(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject, collider = b });
-                    World.SendToObject(b.gameObject, "OnCollisionEnter", new Collision { gameObject = a.gameObject, collider = a });
+                    World.SendToObject(a.gameObject, "OnCollisionEnter", new Collision { gameObject = b.gameObject });
+                    World.SendToObject(b.gameObject, "OnCollisionEnter", new Collision { gameObject = a.gameObject });
                 }
             }
             foreach (var (a, b) in contacts.Where(p => !now.Contains(p)).ToArray())
@@ -199,7 +194,7 @@ namespace UnityEngine
                 float distance = along - Mathf.Sqrt(r * r - miss);
                 if (distance > best) continue;
                 best = distance;
-                hitInfo = new RaycastHit { collider = c, distance = distance, point = origin + dir * distance };
+                hitInfo = new RaycastHit { collider = c };
             }
             return hitInfo.collider != null;
         }

@@ -48,7 +48,7 @@ namespace UnityEngine
                 position = worldPosition;
                 rotation = worldRotation;
             }
-            if (!wasActive && gameObject.activeInHierarchy) World.Activated(gameObject);
+            if (!wasActive && gameObject.activeInHierarchy) World.Awaken(gameObject);
             if (wasActive && !gameObject.activeInHierarchy) World.Deactivated(gameObject);
         }
 

@@ -77,7 +77,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public GameObject pointerEnter;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 

@@ -121,8 +121,6 @@ namespace UnityEngine
             if (c.gameObject.activeInHierarchy && !loading && !c.gameObject.isPrefab) Awaken(c);
         }
 
-        internal static void Activated(GameObject go) => Awaken(go);
-
         internal static void Deactivated(GameObject go)
         {
             var inside = new HashSet<GameObject>(go.transform.Subtree().Select(t => t.gameObject));
@@ -151,7 +149,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(source.name, false) { tag = source.tag, layer = source.layer };
+            var copy = new GameObject(source.name, false) { tag = source.tag };
             copy.activeSelfValue = source.activeSelfValue;
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;
