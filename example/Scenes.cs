@@ -51,9 +51,11 @@ public static class Scenes
         Add<Image>(select);
         Add<flicker>(select);
         GameObject icons = Child(canvas, "Icons");
-        Host.Set(menu, "playersPending_versus", Group(icons, "PendingVersus", 5));
+        // The campaign screen's pending icons are the ones both pending fields hold.
+        GameObject[] pending = Group(icons, "PendingCampaign", 5);
+        Host.Set(menu, "playersPending_versus", pending);
         Host.Set(menu, "playersReady_versus", Group(icons, "ReadyVersus", 5));
-        Host.Set(menu, "playersPending_campaign", Group(icons, "PendingCampaign", 5));
+        Host.Set(menu, "playersPending_campaign", pending);
         Host.Set(menu, "playersReady_campaign", Group(icons, "ReadyCampaign", 5));
         GameObject[] campaignTypes = Group(levels, "CampaignType", 3);
         campaignTypes[0].SetActive(true);

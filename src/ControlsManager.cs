@@ -34,7 +34,10 @@ public class ControlsManager : MonoBehaviour
         {
             isMouse = keyboardFree;
         }
-        else if (team.detectedKeyboard != null && !team.keyboardGiven && keyboardFree)
+        // With five inputs the keyboard and mouse are the fifth player's turret (MultiplayerManager
+        // gives them to Player5), so the four players take the pads.
+        else if (team.detectedKeyboard != null && !team.keyboardGiven && keyboardFree
+            && (team.gametype == GameType.SINGLEPLAYER || team.detectedControllers.Count < 4))
         {
             isMouse = true;
         }

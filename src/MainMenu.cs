@@ -151,7 +151,8 @@ public class MainMenu : MonoBehaviour
                     addClass();
                 }
             }
-            if (Input.GetKeyDown(KeyCode.Space) && controllerCount.detectedControllers.Count + controllerCount.addKeyboard < 5){
+            // Like a pad, the keyboard joins once.
+            if (Input.GetKeyDown(KeyCode.Space) && controllerCount.addKeyboard == 0 && controllerCount.detectedControllers.Count + controllerCount.addKeyboard < 5){
                     // The slot is flipped before addKeyboard, so this index is the count without
                     // the keyboard.
                     playersPending_versus[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(false);

@@ -114,7 +114,7 @@ public class MenuTests : GameTest
         Assert.That(Shown("CampaignType0", "CampaignType1", "Backgrounds"), Is.EqualTo("False True True"));
         Join(0);
         Join(0);
-        Assert.That(Shown("PendingVersus0", "ReadyVersus0", "ReadyVersus1"), Is.EqualTo("False True False"));
+        Assert.That(Shown("PendingCampaign0", "ReadyVersus0", "ReadyVersus1"), Is.EqualTo("False True False"));
         Press(KeyCode.Space);
         Assert.That(Shown("ReadyVersus1") + Team.addKeyboard, Is.EqualTo("True1"));
 
@@ -129,6 +129,18 @@ public class MenuTests : GameTest
         Assert.That(Shown("CampaignType0", "ReadyVersus0", "PlayerClass0", "Backgrounds"), Is.EqualTo("True False False False"));
         Assert.That(Team.gametype, Is.EqualTo(GameType.SINGLEPLAYER));
         Assert.That(Team.detectedControllers, Is.Empty);
+    }
+
+    [Test]
+    public void TheKeyboardJoinsOnce()
+    {
+        Menu(1);
+        Click("Campaign");
+        Click("GameType");
+        Press(KeyCode.Space);
+        Host.Step();
+        Press(KeyCode.Space);
+        Assert.That(Shown("ReadyVersus0", "ReadyVersus1") + Team.addKeyboard, Is.EqualTo("True False1"));
     }
 
     [Test]
@@ -246,6 +258,16 @@ public class MenuTests : GameTest
         Assert.That(turret != null, Is.EqualTo(pads == 4));
         if (turret != null)
             Assert.That(turret.GetComponent<Player5>().cameras, Is.EqualTo(players.Select(p => p.GetComponent<WeaponManager>().mainCam)));
+    }
+
+    [Test]
+    public void WithFiveInputsThePadsMoveTheFourPlayersAndTheKeyboardNone()
+    {
+        Start("SampleScene", GameType.CO_OP, 4);
+        Host.Axis("Vertical", 1f);
+        Host.PadStick(0, "leftStick", 0f, 1f);
+        Host.Run(0.5f);
+        Assert.That(PlayerManager.instance.Select(p => p.transform.position.z > 1f), Is.EqualTo(new[] { true, false, false, false }));
     }
 
     [Test]
