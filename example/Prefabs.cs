@@ -193,7 +193,7 @@ public static class Prefabs
         ControlsManager controls = Add<ControlsManager>(viewRoot);
         Weapon[] weapons =
         {
-            Weapon<Pistol>(holder, "Pistol", crosshairImage, 12, 48, 0f, 0f),
+            Weapon<Pistol>(holder, "Pistol", crosshairImage, 12, 48, 5f, 2f),
             Weapon<Shotgun>(holder, "Shotgun", crosshairImage, 6, 24, 0f, 1f),
             Weapon<Sniper>(holder, "Sniper", crosshairImage, 5, 20, 1f, 6f, "mainCam", mainCam, "viewRoot", controls),
             Weapon<Fire_Ice_Launcher>(holder, "FireIceLauncher", crosshairImage, 6, 24, 2f, 0f),

@@ -13,7 +13,7 @@ public class PauseMenu : MonoBehaviour
     private GameObject optionsMenu;
     [SerializeField]
     private GameObject[] SelectionWheel;
-    static int gunSelect;
+    static int gunSelect = -1;
     [SerializeField]
     private WeaponManager weaponManager;
     float timer;
@@ -181,12 +181,13 @@ public class PauseMenu : MonoBehaviour
             {
                 g.SetActive(false);
             }
-            // gunSelect is static and never reset here, so closing the wheel re-equips the last
-            // selection.
+            // Equips what was chosen while the wheel was open, then clears the choice, so closing
+            // it with nothing chosen keeps the weapon in hand.
             if (gunSelect > -1)
             {
                 weaponManager.TurnOnSelectedWeapon(gunSelect);
             }
+            gunSelect = -1;
             timer = 0;
         }
     }

@@ -7,12 +7,13 @@ public class Pistol : Weapon {
     private GameObject muzzle;
 
     /// <summary>
-    /// Letting go of the trigger sets maxBonus to -1. In auto mode that keeps the bonus from
-    /// starting until a shot lands on the beat.
+    /// Letting go of the trigger sets maxBonus to 0 in single mode, where a streak counts its
+    /// bonuses from 0, and to -1 in auto mode, which keeps the bonus from starting until a shot
+    /// lands on the beat.
     /// </summary>
     private void Update() {
         if(!shooting){
-            maxBonus = -1;
+            maxBonus = singleShot ? 0 : -1;
         }
     }
 
@@ -30,6 +31,7 @@ public class Pistol : Weapon {
         swapType.Play();
         print("Swap fire type!");
         singleShot = !singleShot;
+        shooting = false; //single mode never lets go of the trigger, so the swap does
         if(!singleShot){
             muzzle.SetActive(true); //since there can only be two firing modes.
             damage = 1;

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Refills playerSlot up to ammoMax, only for players that hold at least one weapon (count &gt; 0).
+/// Refills playerSlot up to ammoMax, only for players that hold that slot's weapon (count &gt; playerSlot).
 /// </summary>
 public class ammo : MonoBehaviour
 {
@@ -14,7 +14,7 @@ public class ammo : MonoBehaviour
 		if(other.gameObject.tag == "Player")
         {
 			myManager = other.GetComponent<WeaponManager>();
-			if (myManager.count > 0)
+			if (myManager.count > playerSlot)
 			{
 				print(playerSlot + " is playerslot");
 				if (myManager.weapons[playerSlot].ammo < myManager.weapons[playerSlot].ammoMax)

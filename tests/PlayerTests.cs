@@ -308,6 +308,22 @@ public class PlayerTests : GameTest
     }
 
     [Test]
+    public void ClosingTheWheelWithNothingChosenKeepsTheWeaponAfterAnEarlierChoice()
+    {
+        Start("SampleScene", GameType.CLASSES, 1);
+        var keys = Get<WeaponManager>("Player");
+        Host.Key(KeyCode.Tab, true);
+        Host.Step();
+        Host.Hover("Wheel2");
+        Host.Key(KeyCode.Tab, false);
+        Host.Step();
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Tab);
+        Host.Step();
+        Assert.That(keys.currentWeaponIndex, Is.EqualTo(1));
+    }
+
+    [Test]
     public void TheWheelNeedsAWeaponStopsTheMouseLookAndLeavingASlotClearsTheChoice()
     {
         Start("SampleScene");

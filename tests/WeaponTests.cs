@@ -152,6 +152,34 @@ public class WeaponTests : GameTest
     }
 
     [Test]
+    public void TheFirstPistolStreakGetsFourBonuses()
+    {
+        Play();
+        var pistol = Take<Pistol>(0);
+        for (int i = 0; i < 5; i++)
+        {
+            Steps(11);
+            Beat(true);
+            Press(KeyCode.Mouse0);
+        }
+        Assert.That(pistol.damage, Is.EqualTo(10));
+    }
+
+    [Test]
+    public void TheFirstBurstAfterASwapFromSingleShotsStartsTheBonusOnTheBeat()
+    {
+        Play();
+        var pistol = Take<Pistol>(0);
+        Steps(50);
+        Beat(false);
+        Press(KeyCode.Mouse0);
+        Press(KeyCode.Mouse1);
+        Beat(true);
+        Press(KeyCode.Mouse0);
+        Assert.That(pistol.fireRate, Is.EqualTo(10));
+    }
+
+    [Test]
     public void ShotgunPelletsGrowOnTheBeatAndTheSecondarySpendsThreeShells()
     {
         Play();
@@ -309,6 +337,15 @@ public class WeaponTests : GameTest
         Touch("Ammo1");
         Assert.That(shotgun.ammo, Is.EqualTo(23));
         Assert.That(Host.Find("Ammo1"), Is.Null);
+    }
+
+    [Test]
+    public void AnAmmoPickupPassesOverAVersusPlayerWithoutThatSlotsWeapon()
+    {
+        Play(GameType.VERSUS);
+        Touch("GunPickup4");
+        Touch("Ammo1");
+        Assert.That(Get<ammo>("Ammo1").bulletCount, Is.EqualTo(6));
     }
 
     [Test]
