@@ -42,17 +42,16 @@ public class CellController : EnemyController
 
     void FixedUpdate()
     {
-                for(int i = 0; i < targets.Length; i++) {
-            // distance refers to player i. Chase then runs with the distance to whichever player
-            // the loop is on.
-            distance = Vector3.Distance(targets[i].transform.position, transform.position);
+        // One player is sighted; the rest runs once a physics step, and Chase goes by the distance
+        // to the target.
+        int i = Sighting();
 
             if(enemyState == EnemyState.PATROL) {
                 Patrol(i);
             }
             if (enemyState == EnemyState.CHASE)
             {
-                Chase(distance);
+                Chase(Vector3.Distance(target.position, transform.position));
             }
             // Any coldVar other than 1 means a slow is in effect. The next true beat turns it into
             // a full freeze, and coldVar returns to 1.
@@ -76,7 +75,6 @@ public class CellController : EnemyController
             if (burnAttack != 0){
                 BurnDamage();
             }
-        }
     }
     public override void Chase(float distance){
             navAgent.SetDestination(target.position);

@@ -67,6 +67,7 @@ public class EnemyController : MonoBehaviour
          if (burning != 0){
             burning = 0;
         }
+        burnAttack = 0;
         coldVar = 1f;
         tempState = enemyState;
         // The speed has to be captured here, before the caller sets navAgent.speed to 0. Otherwise
@@ -78,6 +79,21 @@ public class EnemyController : MonoBehaviour
         countDown = count;
         frozen = true;
     }
+    /// <summary>
+    /// The loop over players is for sighting: it returns the first player within lookRadius, the
+    /// one Patrol makes the target, or the last player when none is, and leaves distance at that
+    /// player's.
+    /// </summary>
+    protected int Sighting(){
+        for(int i = 0; i < targets.Length; i++){
+            distance = Vector3.Distance(targets[i].transform.position, transform.position);
+            if(distance <= lookRadius || i == targets.Length - 1){
+                return i;
+            }
+        }
+        return 0;
+    }
+
     public virtual void Chase(float distance){
             navAgent.SetDestination(target.position);
 

@@ -31,10 +31,9 @@ public class FlyingDroneController : EnemyController
     }
     void FixedUpdate()
     {
-        // distance is overwritten for each player, so Patrol(j) compares against player j, and
-        // later reads see the last player in the list.
-        for(int j = 0; j < targets.Length; j++){
-            distance = Vector3.Distance(targets[j].transform.position, this.transform.position);
+        // One player is sighted; the rest runs once a physics step, and Chase goes by the distance
+        // to the target.
+        int j = Sighting();
         if(!frozen){
             if (enemyState == EnemyState.PATROL)
             {
@@ -43,7 +42,7 @@ public class FlyingDroneController : EnemyController
 
             if (enemyState == EnemyState.CHASE)
             {
-                Chase(distance);
+                Chase(Vector3.Distance(target.position, transform.position));
             }
         }
         // Any coldVar other than 1 starts a fresh freeze on the next beat, and the freeze block
@@ -74,7 +73,6 @@ public class FlyingDroneController : EnemyController
         if(burnAttack != 0){
             BurnDamage();
         }
-        }
     }
 
     /// <summary>
@@ -85,6 +83,7 @@ public class FlyingDroneController : EnemyController
         if(burning!=0){
             burning = 0;
         }
+        burnAttack = 0;
         coldVar = 1f;
         tempState = enemyState;
         print(countDown + "is countdown");

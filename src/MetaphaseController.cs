@@ -55,8 +55,9 @@ public class MetaphaseController : EnemyController
                 i--;
             }
         }
-        for(int j = 0; j < targets.Length; j++){
-            distance = Vector3.Distance(targets[j].transform.position, this.transform.position);
+        // One player is sighted; the rest runs once a physics step, and Chase goes by the distance
+        // to the target.
+        int j = Sighting();
             if (enemyState == EnemyState.PATROL)
             {
                 Patrol(j);
@@ -64,7 +65,7 @@ public class MetaphaseController : EnemyController
 
             if (enemyState == EnemyState.CHASE)
             {
-                Chase(distance);
+                Chase(Vector3.Distance(target.position, transform.position));
             }
 
             if(coldVar != 1 && MusicManager.getTrueBeat()){
@@ -90,7 +91,6 @@ public class MetaphaseController : EnemyController
             if(burnAttack != 0){
             BurnDamage();
             }
-        }
     }
 
      public override void Chase(float distance)
@@ -135,7 +135,7 @@ public class MetaphaseController : EnemyController
             patrolTimer = 0;
         }
 
-        // This runs once per player, so any player within lookRadius keeps the cell chasing.
+        // While its target is within lookRadius the cell screams and keeps chasing.
         if (distance <= lookRadius)
         {
             enemyAudio.PlayScreamSound();

@@ -42,8 +42,9 @@ public class VirusController : EnemyController
 
     void FixedUpdate()
     {
-        for(int j = 0; j < targets.Length; j++){
-            distance = Vector3.Distance(targets[j].transform.position, this.transform.position);
+        // One player is sighted; the rest runs once a physics step, and Chase goes by the distance
+        // to the target.
+        int j = Sighting();
             if (enemyState == EnemyState.PATROL)
             {
                 Patrol(j);
@@ -51,7 +52,7 @@ public class VirusController : EnemyController
 
             if (enemyState == EnemyState.CHASE)
             {
-                Chase(distance);
+                Chase(Vector3.Distance(target.position, transform.position));
             }
 
             if(coldVar != 1 && MusicManager.getTrueBeat()){
@@ -77,7 +78,6 @@ public class VirusController : EnemyController
             if(burnAttack != 0){
             BurnDamage();
             }
-        }
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ public class LockedRoom : MonoBehaviour
             // Keeps the door closed on every physics step while the room is active.
             door.status = false;
 			//starts the next room count/moves the wave on
-			if (i < 6 && MusicManager.getTrueBeat())
+			if (i < 6 && j < 3 && MusicManager.getTrueBeat())
 			{
 				// Spawns slot i of wave j, one enemy per true beat, until all six slots are out.
 				spawnWave(i,j);

@@ -205,10 +205,12 @@ public class EnemyTests : GameTest
 
     static float Speed(EnemyController e) => e.GetComponent<NavMeshAgent>()?.speed ?? 0f;
 
-    [Test]
-    public void IceOnTheBeatFreezesEachKindForSixTrueBeats()
+    // With two players too, each kind counts its freeze once a true beat.
+    [TestCase(GameType.SINGLEPLAYER)]
+    [TestCase(GameType.CO_OP)]
+    public void IceOnTheBeatFreezesEachKindForSixTrueBeats(GameType mode)
     {
-        Start("SampleScene");
+        Start("SampleScene", mode, 1);
         Host.Step();
         EnemyController[] kinds = AllKinds();
         Host.Step();
@@ -224,6 +226,35 @@ public class EnemyTests : GameTest
             }
         }
         Assert.That(kinds.Select(Speed), Is.EqualTo(speeds));
+    }
+
+    [Test]
+    public void AFreezePutsTheBurnOutAndHolds()
+    {
+        Start("SampleScene");
+        Host.Step();
+        EnemyController[] kinds = AllKinds();
+        Host.Step();
+        foreach (EnemyController e in kinds)
+        {
+            e.Burn(8);
+            e.Freeze(0);
+        }
+        ToBeat();
+        Assert.That(kinds.Select(e => e.enemyState + " " + e.burnAttack), Is.All.EqualTo("FROZEN 0"));
+    }
+
+    [Test]
+    public void WithTwoPlayersTheDroneStrikesTheNearOneWhileTheOtherIsFar()
+    {
+        Start("SampleScene", GameType.CO_OP, 1);
+        var drone = Get<CellController>("CellDrone");
+        Host.Step();
+        Near(drone, 2f);
+        GameObject melee = drone.transform.GetChild(3).gameObject;
+        int strikes = 0;
+        for (int i = 0; i < 60; i++, Host.Step()) strikes += melee.activeSelf ? 1 : 0;
+        Assert.That(strikes, Is.GreaterThan(0));
     }
 
     [Test]
@@ -326,6 +357,8 @@ public class EnemyTests : GameTest
                 if (point > 5) Assert.That(made.GetComponent<FlyingDroneController>().comfortzone.name, Is.EqualTo("ComfortZone" + (k - 4)));
                 Assert.That(door.status, Is.False);
             }
+            // The last wave is cleared two steps before a true beat: past it nothing spawns.
+            if (wave == 2) for (int s = 0; s < 22; s++) Host.Step();
             foreach (GameObject enemy in RoomEnemies()) Object.Destroy(enemy);
         }
         Host.Run(1.9f);
