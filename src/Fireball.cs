@@ -21,6 +21,8 @@ public class Fireball : MonoBehaviour{
         }
         if(!explosion.isPlaying){
             Destroy(gameObject); //this destroys the game object this script is attached to
+        }else{
+            Destroy(gameObject, explosion.clip.length); //once the explosion sound has played
         }
     }
 }

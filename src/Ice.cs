@@ -35,6 +35,8 @@ public class Ice : MonoBehaviour{
         }
         if(!explosion.isPlaying){
             Destroy(gameObject); //this destroys the game object this script is attached to
+        }else{
+            Destroy(gameObject, explosion.clip.length); //once the explosion sound has played
         }
     }
 }

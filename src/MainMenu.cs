@@ -122,12 +122,12 @@ public class MainMenu : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.Space) && controllerCount.detectedControllers.Count + controllerCount.addKeyboard < 5 && controllerCount.detectedKeyboard != null){
-                    // The keyboard is registered before the slot is flipped, so the index here
-                    // already counts it.
-                    addKeyboard();
+            if (Input.GetKeyDown(KeyCode.Space) && controllerCount.addKeyboard == 0 && controllerCount.detectedControllers.Count + controllerCount.addKeyboard < 5 && controllerCount.detectedKeyboard != null){
+                    // The slot is flipped before the keyboard is registered, so the index here is
+                    // the count without it, as for a pad; like a pad, the keyboard joins once.
                     playersPending_campaign[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(false);
                     playersReady_campaign[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(true);
+                    addKeyboard();
                 }
         }
 
@@ -210,9 +210,11 @@ public class MainMenu : MonoBehaviour
                 i++;
                 player_pending.SetActive(false);
             }
-            // Going back to single player drops every joined gamepad. The keyboard flag is left as
-            // it was.
+            // Going back to single player drops every joined gamepad and the keyboard, whose ready
+            // icons were just cleared.
             controllerCount.detectedControllers = new ArrayList();
+            controllerCount.addKeyboard = 0;
+            controllerCount.detectedKeyboard = null;
             controllerCount.gametype = GameType.SINGLEPLAYER;
             // Outside CLASSES, addClass hides all four playerClasses entries.
             addClass();

@@ -49,14 +49,14 @@ public class MultiplayerManager_temp : MonoBehaviour
             {
                 player1.GetComponent<WeaponManager>().mainCam.rect = new Rect(0, 0.5f, 1, 1);
                 player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0.5f, 1, 1);
-                // Each later clone copies player1 at the time of the call, including rects written
-                // to player1 just before it.
+                // Each later clone copies player1 at the time of the call, then gets both of its
+                // own rects.
                 player2 = Instantiate(player1);
                 player2.GetComponent<WeaponManager>().mainCam.rect = new Rect(0.5f, 0, 1, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0, 1, 0.5f);
+                player2.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0, 1, 0.5f);
                 player3 = Instantiate(player1);
                 player3.GetComponent<WeaponManager>().mainCam.rect = new Rect(0, 0, 0.5f, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0, 0.5f, 0.5f);
+                player3.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0, 0.5f, 0.5f);
                 // PlayerManager.instance is replaced with only the players created in this branch,
                 // in slot order.
                 PlayerManager.instance = new GameObject[3];
@@ -73,13 +73,13 @@ public class MultiplayerManager_temp : MonoBehaviour
                 player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0.5f, 0.5f, 1);
                 player2 = Instantiate(player1);
                 player2.GetComponent<WeaponManager>().mainCam.rect = new Rect(0.5f, 0, 1, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0, 1f, 0.5f);
+                player2.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0, 1f, 0.5f);
                 player3 = Instantiate(player1);
                 player3.GetComponent<WeaponManager>().mainCam.rect = new Rect(0, 0, 0.5f, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect =new Rect(0, 0, 0.5f, 0.5f);
+                player3.GetComponent<WeaponManager>().fp_cam.rect =new Rect(0, 0, 0.5f, 0.5f);
                 player4 = Instantiate(player1);
                 player4.GetComponent<WeaponManager>().mainCam.rect = new Rect(0.5f, 0.5f, 0.5f, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0.5f, 0.5f, 0.5f);
+                player4.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0.5f, 0.5f, 0.5f);
                 PlayerManager.instance = new GameObject[4];
                 PlayerManager.instance[0] = player1;
                 PlayerManager.instance[1] = player2;
@@ -96,13 +96,13 @@ public class MultiplayerManager_temp : MonoBehaviour
                 player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0.5f, 0.5f, 1);
                 player2 = Instantiate(player1);
                 player2.GetComponent<WeaponManager>().mainCam.rect = new Rect(0.5f, 0, 1, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0, 1, 0.5f);
+                player2.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0, 1, 0.5f);
                 player3 = Instantiate(player1);
                 player3.GetComponent<WeaponManager>().mainCam.rect = new Rect(0, 0, 0.5f, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0, 0.5f, 0.5f);
+                player3.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0, 0, 0.5f, 0.5f);
                 player4 = Instantiate(player1);
                 player4.GetComponent<WeaponManager>().mainCam.rect = new Rect(0.5f, 0.5f, 0.5f, 0.5f);
-                player1.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0.5f, 0.5f, 0.5f);
+                player4.GetComponent<WeaponManager>().fp_cam.rect = new Rect(0.5f, 0.5f, 0.5f, 0.5f);
                 PlayerManager.instance = new GameObject[4];
                 PlayerManager.instance[0] = player1;
                 PlayerManager.instance[1] = player2;

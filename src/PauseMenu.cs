@@ -106,7 +106,7 @@ public class PauseMenu : MonoBehaviour
     {
         if (!paused && weaponManager.count > 0)
         {
-            // Quarter-speed time while the wheel is open; unSelectWheel restores 1.
+            // Quarter-speed time while the wheel is open; unSelectWheel restores 1 unless paused.
             Time.timeScale = 0.25f;
             print(timer);
             weaponManager.unzoom();
@@ -166,8 +166,9 @@ public class PauseMenu : MonoBehaviour
     }
     public void unSelectWheel(bool isMouse, ref bool stopLook){
         stopLook = false;
-        Time.timeScale = 1f;
         if (!paused){
+            // The pause menu keeps time stopped until Resume.
+            Time.timeScale = 1f;
             weaponManager.unzoom();
              if (isMouse){
                 Cursor.lockState = CursorLockMode.Locked;

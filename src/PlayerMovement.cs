@@ -146,6 +146,11 @@ public class PlayerMovement : MonoBehaviour
 
 	void ApplyGravity()
 	{
+		// Standing on the ground stops the fall, so a step off a ledge starts it afresh.
+		if (characterController.isGrounded && verticalVelocity < 0)
+		{
+			verticalVelocity = 0;
+		}
 		verticalVelocity -= gravity * Time.deltaTime;
 		// Gravity is 12 units/s². y is scaled by deltaTime again because Move takes a
 		// displacement, not a velocity.

@@ -41,7 +41,7 @@ public class Spider_Grenade : MonoBehaviour{
 
     public void Explode(){
         explosionSound.Play();
-        rb.AddExplosionForce(20.0f, rb.centerOfMass, 14.0f); //makes the object fly
+        rb.AddExplosionForce(20.0f, rb.worldCenterOfMass, 14.0f); //makes the object fly
         Vector3 explosionPos = this.transform.position;
         // Every enemy within 20 units takes 12 damage and is pushed if it has a Rigidbody.
         Collider[] colliders = Physics.OverlapSphere(explosionPos, 20); //applies the force to all colliders within the blast radius
@@ -55,7 +55,8 @@ public class Spider_Grenade : MonoBehaviour{
                 }
             }
         }
-        // The grenade is destroyed in the same frame it explodes.
+        // The grenade is destroyed in the same frame it explodes, and explodes no more before that.
+        enabled = false;
         Destroy(gameObject);
     }
 }

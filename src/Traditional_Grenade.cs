@@ -24,7 +24,7 @@ public class Traditional_Grenade : MonoBehaviour, Grenade{
 
     public void Explode(){
         explosionSound.Play();
-        rb.AddExplosionForce(20.0f, rb.centerOfMass, 14.0f); //makes the object fly
+        rb.AddExplosionForce(20.0f, rb.worldCenterOfMass, 14.0f); //makes the object fly
         Vector3 explosionPos = this.transform.position;
         // Every enemy within 20 units takes 12 damage and is pushed if it has a Rigidbody.
         Collider[] colliders = Physics.OverlapSphere(explosionPos, 20); //applies the force to all colliders within the blast radius
@@ -38,6 +38,7 @@ public class Traditional_Grenade : MonoBehaviour, Grenade{
                 }
             }
         }
+        enabled = false; //no second explosion in the physics steps before the Destroy
         Destroy(gameObject);
     }
 }

@@ -63,7 +63,7 @@ public class Weapon : MonoBehaviour {
     public virtual void Reload(){
         // Refills the clip from reserve. With clipMax 6, clip 2 and ammo 3, you get clip 5 and
         // ammo 0. With ammo 10, you get clip 6 and ammo 6.
-        if(clip != clipMax || ammo > 0){
+        if(clip != clipMax && ammo > 0){
             anim.SetTrigger("Reload");
             reloadSound.Play();
             if(clipMax - clip > ammo){

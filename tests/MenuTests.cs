@@ -129,6 +129,10 @@ public class MenuTests : GameTest
         Assert.That(Shown("CampaignType0", "ReadyVersus0", "PlayerClass0", "Backgrounds"), Is.EqualTo("True False False False"));
         Assert.That(Team.gametype, Is.EqualTo(GameType.SINGLEPLAYER));
         Assert.That(Team.detectedControllers, Is.Empty);
+        // The keyboard was dropped too, so back in CO_OP the first pad takes the first slot.
+        Click("GameType");
+        Join(0);
+        Assert.That(Shown("ReadyVersus0") + Team.addKeyboard, Is.EqualTo("True0"));
     }
 
     [Test]
@@ -141,6 +145,18 @@ public class MenuTests : GameTest
         Host.Step();
         Press(KeyCode.Space);
         Assert.That(Shown("ReadyVersus0", "ReadyVersus1") + Team.addKeyboard, Is.EqualTo("True False1"));
+    }
+
+    [Test]
+    public void InVersusADetectedKeyboardTakesTheNextSlotOnce()
+    {
+        Menu(4, GameType.VERSUS);
+        for (int pad = 0; pad < 4; pad++) Join(pad);
+        Team.detectedKeyboard = UnityEngine.InputSystem.Keyboard.current;
+        Press(KeyCode.Space);
+        Host.Step();
+        Press(KeyCode.Space);
+        Assert.That(Shown("ReadyCampaign4") + Team.addKeyboard, Is.EqualTo("True1"));
     }
 
     [Test]
@@ -258,6 +274,24 @@ public class MenuTests : GameTest
         Assert.That(turret != null, Is.EqualTo(pads == 4));
         if (turret != null)
             Assert.That(turret.GetComponent<Player5>().cameras, Is.EqualTo(players.Select(p => p.GetComponent<WeaponManager>().mainCam)));
+    }
+
+    // The variant's split with 3, 4 and 5 inputs: each first-person view covers its player's quadrant.
+    [TestCase(2)]
+    [TestCase(3)]
+    [TestCase(4)]
+    public void TheVariantSplitGivesEachFirstPersonViewItsPlayersQuadrant(int pads)
+    {
+        Start("Level1", GameType.SINGLEPLAYER, pads);
+        Host.Step();
+        Team.gametype = GameType.CO_OP;
+        Get<Player5>("Player5").cameras = new Camera[4];
+        var split = new GameObject("MultiplayerManager_temp");
+        split.SetActive(false);
+        Prefabs.Add<MultiplayerManager_temp>(split, "player1", Host.Find("Player"), "player5", Get<Player5>("Player5"));
+        split.SetActive(true);
+        var views = PlayerManager.instance.Select(p => p.GetComponent<WeaponManager>()).ToArray();
+        Assert.That(views.Length == System.Math.Min(pads + 1, 4) && views.All(w => w.fp_cam.rect == w.mainCam.rect), Is.True);
     }
 
     [Test]

@@ -126,6 +126,17 @@ public class PlayerTests : GameTest
     }
 
     [Test]
+    public void AStepOffALedgeAfterStandingFallsFromRest()
+    {
+        Start("SampleScene");
+        Transform player = Player();
+        Host.Run(3f);
+        player.position += Vector3.up * 2f;
+        Host.Run(0.2f);
+        Assert.That(player.position.y, Is.GreaterThan(1.5f));
+    }
+
+    [Test]
     public void AJumpLeavesOnlyFromTheGround()
     {
         Start("SampleScene");

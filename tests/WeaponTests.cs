@@ -312,6 +312,9 @@ public class WeaponTests : GameTest
         Host.Step();
         Assert.That(enemy.burnAttack, Is.EqualTo(6));
         Assert.That(launcher.clip, Is.EqualTo(2));
+        // Spent shots go once their sound has played.
+        Host.Run(0.6f);
+        Assert.That(Host.Find("Ice(Clone)") ?? Host.Find("Fireball(Clone)"), Is.Null);
     }
 
     [Test]

@@ -62,7 +62,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public bool detectCollisions = true;
-        public Vector3 centerOfMass;
+        public Vector3 worldCenterOfMass => transform.position;
         internal bool onFloor;
 
         public void AddTorque(Vector3 torque) { }
