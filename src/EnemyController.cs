@@ -69,11 +69,12 @@ public class EnemyController : MonoBehaviour
         }
         burnAttack = 0;
         coldVar = 1f;
-        tempState = enemyState;
+        // A freeze on a frozen enemy keeps what the first one stored.
+        tempState = frozen ? tempState : enemyState;
         // The speed has to be captured here, before the caller sets navAgent.speed to 0. Otherwise
         // unFreeze would restore 0. A metaphase child has no agent and keeps the speed its Start
         // saved.
-        if (navAgent != null){
+        if (navAgent != null && !frozen){
             speedPriorFreeze = navAgent.speed;
         }
         countDown = count;

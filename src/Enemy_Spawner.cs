@@ -21,6 +21,8 @@ public class Enemy_Spawner : MonoBehaviour
         // A new enemy appears only on a true beat after the previous one is destroyed, so each
         // spawner keeps at most one alive.
         if (currentEnemy == null && MusicManager.getTrueBeat()){
+            // Spawners may share the prefab, so it is moved here again.
+            myEnemy.transform.position = transform.position;
             currentEnemy = myEnemy;
             currentEnemy = Instantiate(currentEnemy);
         }

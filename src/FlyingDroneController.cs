@@ -85,7 +85,8 @@ public class FlyingDroneController : EnemyController
         }
         burnAttack = 0;
         coldVar = 1f;
-        tempState = enemyState;
+        // A freeze on a frozen drone keeps the state the first one stored.
+        tempState = frozen ? tempState : enemyState;
         print(countDown + "is countdown");
         countDown = count;
         frozen = true;

@@ -23,6 +23,9 @@ public class FlyingDrone_Spawner : MonoBehaviour
         // destroyed.
         if (currentEnemy == null && MusicManager.getTrueBeat())
         {
+            // Spawners may share the prefab, so it gets this spawner's zone and position again.
+            myEnemy.comfortzone = this.GetComponent<Teleport_Comfort>();
+            myEnemy.transform.position = this.transform.position;
             currentEnemy = myEnemy;
             currentEnemy = Instantiate(currentEnemy);
         }

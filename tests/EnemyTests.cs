@@ -205,7 +205,8 @@ public class EnemyTests : GameTest
 
     static float Speed(EnemyController e) => e.GetComponent<NavMeshAgent>()?.speed ?? 0f;
 
-    // With two players too, each kind counts its freeze once a true beat.
+    // With two players too, each kind counts its freeze once a true beat; a second freeze while
+    // frozen starts the count again and still thaws to the state and speed from before.
     [TestCase(GameType.SINGLEPLAYER)]
     [TestCase(GameType.CO_OP)]
     public void IceOnTheBeatFreezesEachKindForSixTrueBeats(GameType mode)
@@ -215,6 +216,8 @@ public class EnemyTests : GameTest
         EnemyController[] kinds = AllKinds();
         Host.Step();
         float[] speeds = kinds.Select(Speed).ToArray();
+        foreach (EnemyController e in kinds) e.Freeze(-1);
+        Host.Step();
         foreach (EnemyController e in kinds) e.Freeze(-1);
         for (int beat = 1; beat <= 6; beat++)
         {
@@ -332,6 +335,22 @@ public class EnemyTests : GameTest
             Assert.That(Host.Find(name).transform.position, Is.EqualTo(at));
         }
         Assert.That(Get<FlyingDroneController>("FlyingDrone(Clone)").comfortzone, Is.EqualTo(Get<Teleport_Comfort>("FlyingDrone_Spawner")));
+    }
+
+    [Test]
+    public void SpawnersSharingAPrefabEachRespawnAtTheirOwnPlace()
+    {
+        Start("Level1");
+        Host.Step();
+        foreach (string spawner in new[] { "Enemy_Spawner", "FlyingDrone_Spawner" })
+        {
+            Vector3 at = Host.Find(spawner).transform.position;
+            Object.Instantiate(Host.Find(spawner)).transform.position = at + Vector3.right * 100f;
+            Host.Step();
+            Object.Destroy(GameObject.FindGameObjectsWithTag("Enemy").First(e => e.transform.position == at));
+            Host.Step();
+            StepUntil(() => GameObject.FindGameObjectsWithTag("Enemy").Any(e => e.transform.position == at), 30);
+        }
     }
 
     static GameObject[] RoomEnemies() => GameObject.FindGameObjectsWithTag("Enemy").Where(g => g.transform.position.z > 40f).ToArray();
