@@ -15,13 +15,13 @@ public class Cellblast : MonoBehaviour
 		audio.Play();
 		this.GetComponent<MeshRenderer>().enabled = false;
 		this.GetComponent<Collider>().enabled = false;
-		GameObject enemyHit = hit.gameObject;
+		GameObject playerHit = hit.gameObject;
 		if (hit.gameObject.tag == "Player" &&MusicManager.getTrueBeat())
 		{
-			enemyHit.GetComponent<HealthScript>().ApplyDamage(damage-2.0f);
+			playerHit.GetComponent<HealthScript>().ApplyDamage(damage-2.0f);
 		}else if (hit.gameObject.tag == "Player")
         {
-			enemyHit.GetComponent<HealthScript>().ApplyDamage(damage);
+			playerHit.GetComponent<HealthScript>().ApplyDamage(damage);
 		}
 		// If the hit sound is still playing, the hidden object stays in the scene.
 		if (!audio.isPlaying)

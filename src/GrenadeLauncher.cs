@@ -20,11 +20,10 @@ public class GrenadeLauncher : Weapon {
     
     public override void PrimaryFire(Camera mainCam){
         clip--;
-        // This local shadows the grenades array field. It holds only the spawned clone.
-        GameObject grenades = Instantiate(spawn_grenade);
-        grenades.transform.position = spawnPoint.transform.position; //spawn it at the same position as the view direction
+        GameObject grenade = Instantiate(spawn_grenade);
+        grenade.transform.position = spawnPoint.transform.position; //spawn it at the same position as the view direction
         // Grenades launch at 20 units per second, slower than the 30 of the fire/ice projectiles.
-        grenades.GetComponent<Rigidbody>().velocity = spawnPoint.transform.forward * 20f; //shoot in the direction the camera is looking at
+        grenade.GetComponent<Rigidbody>().velocity = spawnPoint.transform.forward * 20f; //shoot in the direction the camera is looking at
     }
     
     //make the grenade launcher shoot with the opposite type of grenades

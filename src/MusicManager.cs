@@ -28,7 +28,7 @@ public class MusicManager : MonoBehaviour
         // follow playback and not timeScale.
         nextTime = (float)AudioSettings.dspTime + bpmInSeconds;
         nextHalfTime = (float)AudioSettings.dspTime + halfBpmInSeconds;
-        temp = nextTime;
+        lastBeatTime = nextTime;
         theMusic.Play();
     }
     public float bpm;
@@ -40,7 +40,7 @@ public class MusicManager : MonoBehaviour
     private float nextHalfTime;
     static bool beat;
     static bool beatEnd;
-    float temp;
+    float lastBeatTime;
     public static float getbpmInSeconds()
     {
         return bpmInSeconds;
@@ -85,18 +85,18 @@ public class MusicManager : MonoBehaviour
             notify.color = new Color32(0, 255, 255, 100);
             beat = true;
             beatEnd = false;
-            // Only once the DSP clock reaches the beat is it advanced; temp keeps that time so the
-            // window stays open 0.15 s after it.
+            // Only once the DSP clock reaches the beat is it advanced; lastBeatTime keeps that time
+            // so the window stays open 0.15 s after it.
             if (AudioSettings.dspTime >= nextTime)
             {
                 trueBeat = true;
                 beatEnd = false;
-                temp = nextTime;
+                lastBeatTime = nextTime;
                 nextTime += bpmInSeconds;
                 notify.color = new Color32(255, 0, 0, 100);
             }
         }
-        else if (AudioSettings.dspTime - .15 <= temp && AudioSettings.dspTime > temp)
+        else if (AudioSettings.dspTime - .15 <= lastBeatTime && AudioSettings.dspTime > lastBeatTime)
         {
 
             notify.color = new Color32(0, 255, 255, 100);

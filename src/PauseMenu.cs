@@ -192,9 +192,9 @@ public class PauseMenu : MonoBehaviour
             timer = 0;
         }
     }
-    public static void SetSelection(int gunSelect2)
+    public static void SetSelection(int selection)
     {
         // -1 clears the choice, so closing the wheel then equips nothing.
-        gunSelect = gunSelect2;
+        gunSelect = selection;
     }
 }
