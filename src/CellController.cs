@@ -102,13 +102,13 @@ public class CellController : EnemyController
                     else{
                         melee.SetActive(false);
                         // The default colour is restored whenever the drone is not striking.
-                        cellDefault = cell.transform.GetComponent<Renderer>().material.color = cellDefault;
+                        cell.transform.GetComponent<Renderer>().material.color = cellDefault;
                         }
                 }
             else
             {
                 melee.SetActive(false);
-                cellDefault = cell.transform.GetComponent<Renderer>().material.color = cellDefault;
+                cell.transform.GetComponent<Renderer>().material.color = cellDefault;
             }
 
     }

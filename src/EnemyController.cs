@@ -56,7 +56,6 @@ public class EnemyController : MonoBehaviour
         navAgent = GetComponent<NavMeshAgent>();
         navAgent.speed = walkSpeed * coldVar;
         cellDefault = cell.transform.GetComponent<Renderer>().material.color;
-        var targets = PlayerManager.instance;
     }
 
     /// <summary>
@@ -122,13 +121,13 @@ public class EnemyController : MonoBehaviour
                     }
                     else{
                         melee.SetActive(false);
-                        cellDefault = cell.transform.GetComponent<Renderer>().material.color = cellDefault;
+                        cell.transform.GetComponent<Renderer>().material.color = cellDefault;
                         }
                 }
             else
             {
                 melee.SetActive(false);
-                cellDefault = cell.transform.GetComponent<Renderer>().material.color = cellDefault;
+                cell.transform.GetComponent<Renderer>().material.color = cellDefault;
             }
 
     }

@@ -11,8 +11,7 @@ public class Enemy_Spawner : MonoBehaviour
     {
         // The prefab itself is moved, so every clone appears at the spawner.
         myEnemy.transform.position = transform.position;
-        currentEnemy = myEnemy;
-        currentEnemy = Instantiate(currentEnemy);
+        currentEnemy = Instantiate(myEnemy);
     }
 
     // Update is called once per frame
@@ -23,8 +22,7 @@ public class Enemy_Spawner : MonoBehaviour
         if (currentEnemy == null && MusicManager.getTrueBeat()){
             // Spawners may share the prefab, so it is moved here again.
             myEnemy.transform.position = transform.position;
-            currentEnemy = myEnemy;
-            currentEnemy = Instantiate(currentEnemy);
+            currentEnemy = Instantiate(myEnemy);
         }
     }
 }

@@ -12,8 +12,7 @@ public class FlyingDrone_Spawner : MonoBehaviour
         myEnemy.comfortzone = this.GetComponent<Teleport_Comfort>();
         myEnemy.transform.position = this.transform.position;
         // spawn very first enemy
-        currentEnemy = myEnemy;
-        currentEnemy = Instantiate(currentEnemy);
+        currentEnemy = Instantiate(myEnemy);
     }
 
     // Update is called once per frame
@@ -26,8 +25,7 @@ public class FlyingDrone_Spawner : MonoBehaviour
             // Spawners may share the prefab, so it gets this spawner's zone and position again.
             myEnemy.comfortzone = this.GetComponent<Teleport_Comfort>();
             myEnemy.transform.position = this.transform.position;
-            currentEnemy = myEnemy;
-            currentEnemy = Instantiate(currentEnemy);
+            currentEnemy = Instantiate(myEnemy);
         }
     }
 }

@@ -112,13 +112,12 @@ public class MainMenu : MonoBehaviour
                 // The player total counts gamepads plus the keyboard flag. It doubles as the index
                 // of the slot to flip, so the UI change must happen before Add.
                 if (gamepad.startButton.wasPressedThisFrame && controllerCount.detectedControllers.Count + controllerCount.addKeyboard < 5){
-                    var newControl = gamepad;
                     // The Contains check stops one gamepad from joining twice on repeated Start
                     // presses.
-                    if (!controllerCount.detectedControllers.Contains(newControl)){
+                    if (!controllerCount.detectedControllers.Contains(gamepad)){
                     playersPending_campaign[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(false);
                     playersReady_campaign[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(true);
-                    controllerCount.detectedControllers.Add(newControl);
+                    controllerCount.detectedControllers.Add(gamepad);
                     }
                 }
             }
@@ -132,18 +131,16 @@ public class MainMenu : MonoBehaviour
         }
 
         if (controllerCount.gametype == GameType.CO_OP || controllerCount.gametype == GameType.CLASSES){
-        var gamepads2 = Gamepad.all;
-         var gamepads = gamepads2.ToArray();
+         var gamepads = Gamepad.all.ToArray();
          // The array is a snapshot, so pads plugged in during this frame are picked up next frame.
          if(gamepads.Length != 0){
             foreach (var gamepad in gamepads)
             {
                 if (gamepad.startButton.wasPressedThisFrame && controllerCount.detectedControllers.Count + controllerCount.addKeyboard < 5){
-                    var newControl = gamepad;
-                    if (!controllerCount.detectedControllers.Contains(newControl)){
+                    if (!controllerCount.detectedControllers.Contains(gamepad)){
                     playersPending_versus[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(false);
                     playersReady_versus[controllerCount.detectedControllers.Count + controllerCount.addKeyboard].SetActive(true);
-                    controllerCount.detectedControllers.Add(newControl);
+                    controllerCount.detectedControllers.Add(gamepad);
                     }
 
                     // This runs on every Start press under the cap, even from a pad that has

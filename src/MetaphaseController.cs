@@ -111,13 +111,13 @@ public class MetaphaseController : EnemyController
                 bloatedCell.SetActive(false);
                 bloatedNucleus.SetActive(false);
                 cell.SetActive(true);
-                child1 = Instantiate(child1) as Metaphase_Child;
+                child1 = Instantiate(child1);
                 child1.giveTarget(target);
                 children.Add(child1);
                 child1.transform.position = spawnPoint1.transform.position;
             }
             if(children.Count < 4){
-                child2 = Instantiate(child2) as Metaphase_Child;
+                child2 = Instantiate(child2);
                 child2.giveTarget(target);
                 children.Add(child2);
                 child2.transform.position = spawnPoint2.transform.position;

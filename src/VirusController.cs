@@ -118,7 +118,7 @@ public class VirusController : EnemyController
             {
                 melee.SetActive(false);
                 // Puts back the stored default colour while the melee hitbox is off.
-                cellDefault = cell.transform.GetComponent<Renderer>().material.color = cellDefault;
+                cell.transform.GetComponent<Renderer>().material.color = cellDefault;
             }
         }
     }
